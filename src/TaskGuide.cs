@@ -296,6 +296,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms {
         
         private string linkTipField;
         
+        private string uRLField;
+        
         /// <remarks/>
         public ActionType Action {
             get {
@@ -345,6 +347,16 @@ namespace Agilent.TMFramework.InternalUtils.WinForms {
             }
             set {
                 this.linkTipField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public string URL {
+            get {
+                return this.uRLField;
+            }
+            set {
+                this.uRLField = value;
             }
         }
     }

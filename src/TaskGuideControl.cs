@@ -2737,6 +2737,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             HelpType showHelpContext = HelpType.none;
             string deviceDescriptor = "";
             string selectWhen = "";
+            string url = "";
             bool isEmpty = false;
 
             // Read until the element
@@ -2790,9 +2791,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                         if(!isEmpty)
                         {
                             reader.MoveToContent();
-                            // The URL element's text is read so the reader advances past it. The
-                            // value is not stored in any result object.
-                            string urlText = reader.ReadString();
+                            // Kept for the UrlLink built below.
+                            url = reader.ReadString();
                             // Step to next element
                             reader.ReadEndElement();
                         }
@@ -2890,6 +2890,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 UrlLinkType urlLink = new UrlLinkType();
                 urlLink.LinkText = (text);
                 urlLink.LinkTip = (tip);
+                urlLink.URL = url;
                 urlLink.icon = icon;
                 urlLink.iconSpecified = (icon.Length > 0);
                 urlLink.Action = NewActionType(navigateContext, help, showHelpContext, selectWhen, deviceDescriptor);

@@ -630,7 +630,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         [CLSCompliant(false)]
         public virtual void Execute(
             object application,
-            int hwndOwner,
+            IntPtr hwndOwner,
             ref object[] contextParams,
             ref object[] customParams,
             ref wizardResult retval)
@@ -653,7 +653,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             {
                 // Show the dialog either as a modal dialog as shown from the environment or
                 //  (in the case of debugging..) using the standard Win32 API.
-                if (hwndOwner != 0)
+                if (hwndOwner != IntPtr.Zero)
                 {
                     IWin32Window win32Window = new Win32WindowImpl(hwndOwner);
 
@@ -732,15 +732,15 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
         #region Private classes/structs
         /// <summary>
-        /// Adapts the raw int window handle from the IDE to IWin32Window so ShowDialog can use it
+        /// Adapts the raw window handle from the IDE to IWin32Window so ShowDialog can use it
         /// as owner.
         /// </summary>
         private class Win32WindowImpl
             : IWin32Window
         {
-            internal Win32WindowImpl(int windowHandle)
+            internal Win32WindowImpl(IntPtr windowHandle)
             {
-                m_windowHandle = new IntPtr(windowHandle);
+                m_windowHandle = windowHandle;
             }
 
             public System.IntPtr Handle
@@ -766,7 +766,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         private System.Resources.ResourceManager m_rm = null;
 
         private EnvDTE.DTE m_dte = null;
-        private int m_ownerWindow;
+        private IntPtr m_ownerWindow;
         private object[] m_contextParams = null;
         private object[] m_customParams = null;
         private wizardResult m_wizardResult;
