@@ -2976,12 +2976,14 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 // First, create a text reader from the input stream (which contains the output of the reader.)
                 XmlTextReader sourceReader = new XmlTextReader(dataStream);
 
-                // Do not resolve external resources
-                sourceReader.XmlResolver = null;
+                // Do not resolve external resources. The resolver resolves nothing; a null one
+                // would also keep the validating reader from using the schemas added below.
+                XmlResolver noResolver = new System.Xml.Resolvers.XmlPreloadedResolver(System.Xml.Resolvers.XmlKnownDtds.None);
+                sourceReader.XmlResolver = noResolver;
 
                 // Create a validating reader - default validation type is none.
                 reader = new XmlValidatingReader(sourceReader);
-                reader.XmlResolver = null;
+                reader.XmlResolver = noResolver;
                 reader.ValidationEventHandler += new ValidationEventHandler(ReaderValidationEventHandler);
                 // Schema validation is chosen explicitly; the comment above notes that the
                 // reader's default is none.
@@ -4224,13 +4226,9 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             // The newly changed state item effects the visibility of controls
             // that could be associated with it.
 
-            // Local vertical offset
-            int y = this.ClientRectangle.Y;
-
-            if (m_closeButtonVisible)
-            {
-                y = m_captionLabel.Bottom;
-            }
+            // Local vertical offset: the controls sit in the task panel, below the caption, and
+            // start where LayoutControls starts them.
+            int y = m_taskPanel.ClientRectangle.Y + c_firstControlVerticalOffset;
 
             if (m_activeControls == null)
             {
