@@ -9,10 +9,6 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 	/// </summary>
 	internal class TaskGuideLocalLinkControl : TaskGuideUrlLinkControl
 	{
-		internal TaskGuideLocalLinkControl()
-		{
-		}
-
 		/// <summary>
 		/// Define one instance of a local link to display
 		/// </summary>
