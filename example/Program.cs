@@ -20,10 +20,10 @@ static class Program
                 Application.Run(about);
                 return 0;
             case "exception":
-                Application.Run(new ExceptionDialog("The example could not load its settings.", Caught()));
+                new ExceptionDialog("The example could not load its settings.", Caught()).ShowDialog();
                 return 0;
             case "report":
-                Application.Run(new ErrorReporterForm(new ErrorReporter(ErrorReportEmailAddress.TMToolkit, "Example", Caught())));
+                new ErrorReporterForm(new ErrorReporter(ErrorReportEmailAddress.TMToolkit, "Example", Caught())).ShowDialog();
                 return 0;
             case "fpu":
                 FPUExceptionDisabler.Disable();
