@@ -540,7 +540,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
 					System.DateTime fileLastWriteTime = File.GetLastWriteTime(module.FileName);
 					stringWriter.WriteLine("  File date: {0:yyyy-MM-dd HH:mm:ss tt}", fileLastWriteTime);
-					stringWriter.WriteLine("  Base address: 0x{0:X8}", module.BaseAddress.ToInt32());
+					stringWriter.WriteLine("  Base address: 0x{0:X8}", module.BaseAddress.ToInt64());
 					stringWriter.WriteLine("  Module memory size: {0} bytes", module.ModuleMemorySize);
 					stringWriter.WriteLine();
 				}
@@ -580,7 +580,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                         thread.BasePriority, thread.CurrentPriority, thread.PriorityBoostEnabled);
 					stringWriter.WriteLine("  Total processor time: {0}, User processor time: {1}, Priviledged processor time: {2}", 
                         thread.TotalProcessorTime, thread.UserProcessorTime, thread.PrivilegedProcessorTime);
-					stringWriter.WriteLine("  Start address: 0x{0:X8}", thread.StartAddress);
+					stringWriter.WriteLine("  Start address: 0x{0:X8}", thread.StartAddress.ToInt64());
 				}
 				stringWriter.WriteLine();
 

@@ -265,9 +265,10 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         /// This is where all the module data is accumulated from the
         /// <c>System.Diagnostics.Process</c> class and the file system.
         /// </summary>
-        /// <param name="e">Event arguments are unused.</param>
+        /// <param name="e">Event arguments, passed on to the Load event.</param>
         protected override void OnLoad(EventArgs e)
         {
+            base.OnLoad(e);
             // Short circuit if we're in designer mode
             if ((Site != null) && Site.DesignMode)
                 return;

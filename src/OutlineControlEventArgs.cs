@@ -164,8 +164,9 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         /// </summary>
         public virtual bool Cancelled
         {get {return m_cancelled;}
-         // Setting the flag does not abort anything. Cancel returns early once it is true, so
-         // setting it to true beforehand stops Cancel from aborting the thread.
+         // Setting the flag aborts no running thread. Cancel returns early once it is true, so
+         // setting it to true beforehand stops Cancel from aborting the thread; a thread not yet
+         // started aborts itself when it finds the flag set.
          set {m_cancelled = value;}}
          
         /// <summary>
@@ -179,9 +180,9 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         /// </summary>
         public virtual void Cancel()
         {
-            // A second Cancel does nothing. Before ThreadProc has recorded its thread, Cancel also
-            // does nothing and leaves the flag false.
-            if (m_cancelled || m_workerThread == null)
+            // A second Cancel does nothing. Before ThreadProc has recorded its thread, Cancel only
+            // sets the flag, and ThreadProc aborts itself when it finds the flag set.
+            if (m_cancelled)
                return;
 
             m_cancelled = true;
@@ -213,6 +214,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 // Reset on every run. m_exception and m_aborted are not reset, so a reused
                 // instance keeps values from earlier runs.
                 m_isComplete = false;
+                if (m_cancelled)
+                    System.Threading.Thread.CurrentThread.Abort();
                 PerformWork();
                 m_isComplete = true;
             }

@@ -359,15 +359,15 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         {
             if (disposing)
             {
-                // Drawing resources and child components are released before the content and state
-                // items are cleared.
+                // The content and state items are cleared while the tooltip that ClearContent updates
+                // still lives; then drawing resources and child components are released.
+                ClearContent();
+                ClearStateItems();
                 ReleaseDrawingResources();
                 if (components != null)
                 {
                     components.Dispose();
                 }
-                ClearContent();
-                ClearStateItems();
             }
             base.Dispose(disposing);
         }
@@ -2683,6 +2683,11 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                         object item = ReadPageItem(reader);
                         contentItems.Add(item);
                     }
+                    else if(reader.NodeType != System.Xml.XmlNodeType.EndElement)
+                    {
+                        // Stray text between the items is passed over.
+                        reader.Read();
+                    }
                 }
 
                 // Step to next element
@@ -2724,7 +2729,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 icon = "";
             }
 
-            // Read the descriptor start element
+            // Read the descriptor start element; an empty one has no children and no end tag.
+            bool isEmptyItem = reader.IsEmptyElement;
            reader.ReadStartElement();
 
             // Pickup the text
@@ -2742,7 +2748,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             // Read until the element
 
-            while(reader.NodeType != System.Xml.XmlNodeType.EndElement)
+            while(!isEmptyItem && reader.NodeType != System.Xml.XmlNodeType.EndElement)
             {
                 // Move past comments, processing instructions, and whitespace.
                 reader.MoveToContent();
@@ -2845,10 +2851,18 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                         throw new System.Runtime.Serialization.SerializationException(ResMgr.ElementNotExpected(nodeName, "Header", reader.LineNumber, reader.LinePosition));
                     }
                 }
+                else if(reader.NodeType != System.Xml.XmlNodeType.EndElement)
+                {
+                    // Stray text between the children is passed over.
+                    reader.Read();
+                }
             }
 
             // Step to end element
-            reader.ReadEndElement();
+            if(!isEmptyItem)
+            {
+                reader.ReadEndElement();
+            }
 
             // Produce a result object
             // Attach styles to result object
@@ -2942,23 +2956,26 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 {
                     // Get a handle to the schema
                     string schemaFilename = this.GetType().Namespace + "." + c_schemaFileName;
-                    Stream schemaStream = this.GetType().Assembly.GetManifestResourceStream(schemaFilename);
-                    if(schemaStream == null)
+                    // The stream is closed once the schema is read, or when the read fails.
+                    using (Stream schemaStream = this.GetType().Assembly.GetManifestResourceStream(schemaFilename))
                     {
-                        throw new ApplicationException(ResMgr.ErrorLoadingSchemaDefinition);
-                    }
+                        if(schemaStream == null)
+                        {
+                            throw new ApplicationException(ResMgr.ErrorLoadingSchemaDefinition);
+                        }
                 
-                    // Create schema collection
-                    XmlSchemaCollection schemaCollection = new XmlSchemaCollection();
+                        // Create schema collection
+                        XmlSchemaCollection schemaCollection = new XmlSchemaCollection();
 
-                    // Read schema
-                    XmlSchema schema = XmlSchema.Read(schemaStream, new ValidationEventHandler(SchemaValidationEventHandler));
+                        // Read schema
+                        XmlSchema schema = XmlSchema.Read(schemaStream, new ValidationEventHandler(SchemaValidationEventHandler));
 
-                    // Add schema to collection
-                    schemaCollection.Add(schema);
+                        // Add schema to collection
+                        schemaCollection.Add(schema);
 
-                    // Store schema collection
-                    m_schemaCollection = schemaCollection;
+                        // Store schema collection
+                        m_schemaCollection = schemaCollection;
+                    }
                 }
                 catch(Exception ex)
                 {
@@ -4496,7 +4513,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             // Get the next control add it to the vertical offset
 
-            int ny = yOffset + control.Height + (GetControlVerticalOffset(control) * 2);
+            // The scroll offset is taken out again, so the next control starts from the unscrolled y.
+            int ny = yOffset - m_taskPanel.AutoScrollPosition.Y + control.Height + (GetControlVerticalOffset(control) * 2);
 
             // Return the next position
 
@@ -4695,24 +4713,25 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         {
             // Default to the available files....
 
-            TaskGuidePageSelectionDialog dialog = new TaskGuidePageSelectionDialog(GetPageNames());
-
-            // The dialog result is read after ShowDialog returns. Cancelling, or an empty
-            // selection, leaves the current page unchanged.
-            dialog.ShowDialog(this);
-            if (dialog.DialogResult == DialogResult.OK)
+            using (TaskGuidePageSelectionDialog dialog = new TaskGuidePageSelectionDialog(GetPageNames()))
             {
-                string page = dialog.SelectedPage;
-                if (page == null)
+                // The dialog result is read after ShowDialog returns. Cancelling, or an empty
+                // selection, leaves the current page unchanged.
+                dialog.ShowDialog(this);
+                if (dialog.DialogResult == DialogResult.OK)
                 {
-                    return;
-                }
-                if(page.Length == 0)
-                {
-                    return;
-                }
+                    string page = dialog.SelectedPage;
+                    if (page == null)
+                    {
+                        return;
+                    }
+                    if(page.Length == 0)
+                    {
+                        return;
+                    }
 
-                CurrentPage = page;
+                    CurrentPage = page;
+                }
             }
         }
 

@@ -66,6 +66,10 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 {
                     components.Dispose();
                 }
+                if (m_graphics != null)
+                {
+                    m_graphics.Dispose();
+                }
             }
             base.Dispose(disposing);
         }

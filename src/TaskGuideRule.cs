@@ -23,7 +23,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         /// <summary>
         /// Used to compare objects.
         /// </summary>
-        private static Comparer s_compare = new Comparer(new System.Globalization.CultureInfo("es-ES", false));
+        private static Comparer s_compare = new Comparer(CultureInfo.InvariantCulture);
 
         /// <summary>
         /// Property name.

@@ -52,7 +52,9 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		/// </summary>
 		protected override void Dispose( bool disposing )
 		{
-			// placeholder in case fields are added that must be disposed
+			// The Graphics that RecommendedHeight keeps for measuring is released here.
+			if (disposing && m_graphics != null)
+				m_graphics.Dispose();
 			base.Dispose( disposing );
 		}
 

@@ -161,7 +161,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             this.m_finishButton.AccessibleName = ((string)(resources.GetObject("m_finishButton.AccessibleName")));
             this.m_finishButton.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("m_finishButton.Anchor")));
             this.m_finishButton.BackgroundImage = ((System.Drawing.Image)(resources.GetObject("m_finishButton.BackgroundImage")));
-            this.m_finishButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+            // No DialogResult of its own: OnFinishButtonClick sets OK once the page lets it finish.
+            this.m_finishButton.DialogResult = System.Windows.Forms.DialogResult.None;
             this.m_finishButton.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("m_finishButton.Dock")));
             this.m_finishButton.Enabled = ((bool)(resources.GetObject("m_finishButton.Enabled")));
             this.m_finishButton.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("m_finishButton.FlatStyle")));
@@ -398,6 +399,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         #region FormEvents
         protected override void OnLoad(EventArgs e)
 		{
+            base.OnLoad(e);
             // The designer has no pages to show, and indexing m_pages would throw. At run time at
             // least one page must exist.
             if (this.Site != null && this.Site.DesignMode)
@@ -609,16 +611,17 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             // page.
             WizardPage newPage = null;
 
-            // prevent flicker on close
-            Hide();
-
             bool retVal = false;
             currentPage.OnLeavingPageForward(ref newPage, ref retVal);
 
+            // A cancelled leave keeps the wizard open, so the page can be fixed.
             if (retVal)
             {
                 return;
             }
+
+            // prevent flicker on close
+            Hide();
 
             DialogResult = DialogResult.OK;
             Close();
@@ -675,6 +678,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
                 ErrorReporterForm errForm = new ErrorReporterForm(errReporter);
                 errForm.ShowDialog();
+                errForm.Dispose();
             }
 
             switch (result)

@@ -170,6 +170,9 @@ public class WizardPage : UserControl
 	public bool NextButtonEnabled
 	{
 	    get {
+            // Reads the button that the setter writes.
+            if (m_parentWizard.CurrentPageIndex >= m_parentWizard.Pages.Count-1)
+                return m_parentWizard.FinishButton.Enabled;
 	        return m_parentWizard.NextButton.Enabled;
 	    }
 
@@ -177,9 +180,7 @@ public class WizardPage : UserControl
 	        int pageCount = m_parentWizard.Pages.Count;
 	        int currPageNum = m_parentWizard.CurrentPageIndex;
             // From the last page on, the Finish button is set instead of Next. With 4 pages, index
-            // 3 sets Finish. With no pages, Count-1 is -1, so Finish is always used. The getter
-            // reads only NextButton, so on the last page it does not return what this setter
-            // wrote.
+            // 3 sets Finish. With no pages, Count-1 is -1, so Finish is always used.
             if (currPageNum >= pageCount-1)
                 m_parentWizard.FinishButton.Enabled = value;
             else

@@ -34,6 +34,9 @@ public class ErrorReporterTests
         int exception = report.IndexOf("*** Exception Information ***\n");
         Assert.True(contact >= 0 && contact < additional && additional < exception, report);
         Assert.Contains("Message:  boom", report);
+        Assert.Contains("*** Loaded Modules ***", report);
+        long baseAddress = System.Diagnostics.Process.GetCurrentProcess().MainModule.BaseAddress.ToInt64();
+        Assert.Contains("  Base address: 0x" + baseAddress.ToString("X8"), report);
 
         ErrorReporter bare = new ErrorReporter("Toolkit:a@b.example", "Parser", "");
         Assert.Equal("\n\n", bare.GenerateFullErrorReport());
@@ -248,5 +251,11 @@ public class ThreadWorkerTests
         Assert.True(worker.Aborted);
         Assert.False(worker.IsComplete);
         Assert.Null(worker.WorkerThread);
+
+        Worker early = new Worker { RunForever = true };
+        early.Cancel();
+        Assert.True(Start(early).Join(5000));
+        Assert.True(early.Aborted);
+        Assert.False(early.Started.WaitOne(0));
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Agilent.TMFramework.InternalUtils.WinForms;
 using Xunit;
@@ -100,6 +101,10 @@ public class TaskGuideTests : IDisposable
         Assert.Throws<ApplicationException>(() => guide.AddPages(Xml(schemaBreak), true));
         guide.AddPages(Xml(schemaBreak), false);
         Assert.Equal(new[] { "A" }, guide.GetPageNames());
+
+        const string strayText = "<TaskGuide><Context contextName=\"B\">stray<Label><LabelText>x</LabelText></Label></Context></TaskGuide>";
+        Assert.True(Task.Run(() => guide.AddPages(Xml(strayText))).Wait(5000));
+        Assert.Equal(new[] { "A", "B" }, guide.GetPageNames().OrderBy(n => n));
     }
 
     [Fact]
@@ -185,6 +190,15 @@ public class TaskGuideTests : IDisposable
         Assert.Equal(new[] { "label", "ready", "green", "always" }, Texts(guide));
         count.Value = 3;
         Assert.Equal(new[] { "label", "ready", "always" }, Texts(guide));
+
+        // Scrolled down, a state change keeps the items' spacing.
+        m_host.ClientSize = new System.Drawing.Size(300, 80);
+        Panel panel = TestUtil.Field<Panel>(guide, "m_taskPanel");
+        panel.AutoScrollPosition = new System.Drawing.Point(0, 30);
+        Assert.NotEqual(0, panel.AutoScrollPosition.Y);
+        mode.Value = 2;
+        Assert.Equal(gap, Item(guide, "mode").Top - Item(guide, "label").Bottom);
+        Assert.Equal(gap, Item(guide, "ready").Top - Item(guide, "mode").Bottom);
     }
 
     [Fact]

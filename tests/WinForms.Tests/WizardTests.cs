@@ -60,10 +60,13 @@ public class WizardTests
     public void ExecuteWalkedToFinishSucceedsAndCancelCancels()
     {
         Wizard wizard = NewWizard(new StartPage(), new InteriorPage(), new InteriorPage());
+        int loads = 0;
+        wizard.Load += delegate { loads++; };
         Assert.Equal(wizardResult.wizardResultSuccess, Execute(wizard,
             () => wizard.NextButton.PerformClick(),
             () => wizard.NextButton.PerformClick(),
             () => wizard.FinishButton.PerformClick()));
+        Assert.Equal(1, loads);
 
         Wizard cancelled = NewWizard(new StartPage(), new InteriorPage(), new InteriorPage());
         Assert.Equal(wizardResult.wizardResultCancel, Execute(cancelled,
@@ -92,7 +95,7 @@ public class WizardTests
     public void PagesCancelRedirectAndHoldBackTheButtons()
     {
         TestPage first = new TestPage { CancelForwardLeaves = 1 };
-        TestPage last = new TestPage { NextButtonInitiallyEnabled = false };
+        TestPage last = new TestPage { NextButtonInitiallyEnabled = false, CancelForwardLeaves = 1 };
         TestPage second = new TestPage { RedirectForward = last };
         Wizard wizard = NewWizard(first, second, new InteriorPage(), last);
         Assert.Equal(wizardResult.wizardResultSuccess, Execute(wizard,
@@ -105,6 +108,8 @@ public class WizardTests
             () => AssertButtons(wizard, true, false, false, "Setup - Step 4 of 4"),
             () => last.NextButtonEnabled = true,
             () => AssertButtons(wizard, true, false, true, "Setup - Step 4 of 4"),
+            () => wizard.FinishButton.PerformClick(),
+            () => Assert.True(wizard.Visible && wizard.CurrentPage == last),
             () => wizard.FinishButton.PerformClick()));
     }
 
