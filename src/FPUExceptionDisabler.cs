@@ -31,7 +31,6 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         }
 
         /// <summary>
-        /// 禁用。
         /// Calling this method disables all Floating point unit exceptions in MFC.  <b>Because
         /// more than one object can be calling this method and the method used when the
         /// effect will be undone is common to all of the instances MFC floating point

@@ -11,10 +11,10 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 	internal class TaskGuideUrlLinkControl : System.Windows.Forms.UserControl
     {
         private System.Drawing.Graphics m_graphics;
-		private System.Windows.Forms.PictureBox pictureBox;
-		private System.Windows.Forms.LinkLabel linkLabel;
-		private string url = string.Empty;
-		private string toolTipText = string.Empty;
+		private System.Windows.Forms.PictureBox m_pictureBox;
+		private System.Windows.Forms.LinkLabel m_linkLabel;
+		private string m_url = string.Empty;
+		private string m_toolTipText = string.Empty;
         private string m_linkAction;
         private string m_helpTopic = "";
         private HelpType m_helpContext;
@@ -24,21 +24,21 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
 		#region Control Initialization
 		/// <summary>
-		/// Tasks the guide URL link control.
+		/// Creates a task guide URL link control.
 		/// </summary>
 		internal TaskGuideUrlLinkControl()
 		{
 			// With this constructor m_rules stays null, so Matches always returns true until
 			// ShowWhen is set.
 			InitializeComponent();
-			linkLabel.Text = string.Empty;
-			url = string.Empty;
-			pictureBox.Visible = false;
+			m_linkLabel.Text = string.Empty;
+			m_url = string.Empty;
+			m_pictureBox.Visible = false;
 
 		}
 
 		/// <summary>
-		/// Tasks the guide URL link control.
+		/// Creates a task guide URL link control.
 		/// </summary>
 		internal TaskGuideUrlLinkControl(UrlLinkType definition, ImageList imageList, string[] imageNames)
 		{
@@ -69,44 +69,44 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		private void InitializeComponent()
 		{
             global::System.Resources.ResourceManager resources = new global::System.Resources.ResourceManager(typeof(TaskGuideUrlLinkControl));
-			this.pictureBox = new System.Windows.Forms.PictureBox();
-			this.linkLabel = new System.Windows.Forms.LinkLabel();
+			this.m_pictureBox = new System.Windows.Forms.PictureBox();
+			this.m_linkLabel = new System.Windows.Forms.LinkLabel();
 			this.SuspendLayout();
 			// 
-			// pictureBox
+			// m_pictureBox
 			// 
-            this.pictureBox.Image = ((System.Drawing.Image)(resources.GetObject("m_pictureBox.Image")));
-			this.pictureBox.Location = new System.Drawing.Point(0, 0);
-			this.pictureBox.Name = "m_pictureBox";
-			this.pictureBox.Size = new System.Drawing.Size(24, 24);
-			this.pictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
-			this.pictureBox.TabIndex = 0;
-			this.pictureBox.TabStop = false;
-			this.pictureBox.Click += new System.EventHandler(this.PictureBox_Click);
+            this.m_pictureBox.Image = ((System.Drawing.Image)(resources.GetObject("m_pictureBox.Image")));
+			this.m_pictureBox.Location = new System.Drawing.Point(0, 0);
+			this.m_pictureBox.Name = "m_pictureBox";
+			this.m_pictureBox.Size = new System.Drawing.Size(24, 24);
+			this.m_pictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
+			this.m_pictureBox.TabIndex = 0;
+			this.m_pictureBox.TabStop = false;
+			this.m_pictureBox.Click += new System.EventHandler(this.PictureBox_Click);
 			// 
-			// linkLabel
+			// m_linkLabel
 			// 
-			this.linkLabel.ActiveLinkColor = System.Drawing.Color.BlueViolet;
-			this.linkLabel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
+			this.m_linkLabel.ActiveLinkColor = System.Drawing.Color.BlueViolet;
+			this.m_linkLabel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
 				| System.Windows.Forms.AnchorStyles.Left) 
 				| System.Windows.Forms.AnchorStyles.Right));
-			this.linkLabel.LinkBehavior = System.Windows.Forms.LinkBehavior.HoverUnderline;
-			this.linkLabel.LinkColor = System.Drawing.Color.Blue;
-			this.linkLabel.Location = new System.Drawing.Point(32, 0);
-			this.linkLabel.Name = "m_linkLabel";
-			this.linkLabel.Size = new System.Drawing.Size(176, 24);
-			this.linkLabel.TabIndex = 1;
-			this.linkLabel.TabStop = true;
-			this.linkLabel.Text = "Univeral resource locator";
-			this.linkLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			this.linkLabel.UseMnemonic = false;
-			this.linkLabel.VisitedLinkColor = System.Drawing.Color.Blue;
-			this.linkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.LinkLabel_LinkClicked);
+			this.m_linkLabel.LinkBehavior = System.Windows.Forms.LinkBehavior.HoverUnderline;
+			this.m_linkLabel.LinkColor = System.Drawing.Color.Blue;
+			this.m_linkLabel.Location = new System.Drawing.Point(32, 0);
+			this.m_linkLabel.Name = "m_linkLabel";
+			this.m_linkLabel.Size = new System.Drawing.Size(176, 24);
+			this.m_linkLabel.TabIndex = 1;
+			this.m_linkLabel.TabStop = true;
+			this.m_linkLabel.Text = "Univeral resource locator";
+			this.m_linkLabel.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.m_linkLabel.UseMnemonic = false;
+			this.m_linkLabel.VisitedLinkColor = System.Drawing.Color.Blue;
+			this.m_linkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.LinkLabel_LinkClicked);
 			// 
 			// TaskGuideUrlLinkControl
 			// 
-			this.Controls.Add(this.linkLabel);
-			this.Controls.Add(this.pictureBox);
+			this.Controls.Add(this.m_linkLabel);
+			this.Controls.Add(this.m_pictureBox);
 			this.Name = "TaskGuideUrlLinkControl";
 			this.Size = new System.Drawing.Size(208, 24);
 			this.ResumeLayout(false);
@@ -125,12 +125,12 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		public override string Text
 		{
             // Maps to the link label's text, not to the UserControl's own Text.
-            get { return linkLabel.Text; }
+            get { return m_linkLabel.Text; }
 			set
 			{
 				if (value == null)
 					throw new ArgumentNullException("Text");
-				linkLabel.Text = value;
+				m_linkLabel.Text = value;
 			}
 		}
 
@@ -143,8 +143,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public Image Icon
 		{
-			get {return pictureBox.Image;}
-			set { pictureBox.Image = value;}
+			get {return m_pictureBox.Image;}
+			set { m_pictureBox.Image = value;}
 		}
 
         /// <summary>
@@ -156,12 +156,12 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public string ToolTipText
 		{
-			get {return toolTipText;}
+			get {return m_toolTipText;}
 			set 
 			{ 
 				if (value == null)
 					throw new ArgumentNullException("ToolTipText");
-				toolTipText = value;
+				m_toolTipText = value;
 			}
 		}
 
@@ -191,17 +191,17 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		{
 			// All three link colors are set together, so the link keeps one color when pressed or
 			// visited.
-			get {return linkLabel.LinkColor;}
+			get {return m_linkLabel.LinkColor;}
 			set 
 			{
-				linkLabel.LinkColor = value;
-				linkLabel.ActiveLinkColor = value;
-				linkLabel.VisitedLinkColor = value;
+				m_linkLabel.LinkColor = value;
+				m_linkLabel.ActiveLinkColor = value;
+				m_linkLabel.VisitedLinkColor = value;
 			}
 		}
 
 		/// <summary>
-		/// The url reference
+		/// The m_url reference
 		/// </summary>
 		[Browsable(true)]
 		[Description("The URL reference that will be opened when this link is clicked")]
@@ -209,8 +209,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public string Url
 		{
-			get { return url; }
-			set { url = value; }
+			get { return m_url; }
+			set { m_url = value; }
 		}
 
 		[Browsable(true)]
@@ -273,8 +273,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public bool AutoSize
 		{
-			get { return linkLabel.AutoSize; }
-			set { linkLabel.AutoSize = value; }
+			get { return m_linkLabel.AutoSize; }
+			set { m_linkLabel.AutoSize = value; }
 		}
 
 		[Browsable(false)]
@@ -286,16 +286,16 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 // The Graphics is created once, on first use, and kept for later calls.
                 if (m_graphics == null)
                     m_graphics = CreateGraphics();
-				if (linkLabel.Width <= 0)
+				if (m_linkLabel.Width <= 0)
 					return 0;
-				int pictureBoxHeight = pictureBox.Height;
+				int pictureBoxHeight = m_pictureBox.Height;
 				// set high so any tests are OK by lots
 				int nHeight = 10000;
 				// The width is fixed to the label's width so the text wraps, and 10000 is a height
 				// limit high enough that the result is not clipped. ToSize truncates, so 26.7
 				// becomes 26.
-				SizeF s = m_graphics.MeasureString( linkLabel.Text,linkLabel.Font, 
-					(SizeF)new Size(linkLabel.Width, nHeight));
+				SizeF s = m_graphics.MeasureString( m_linkLabel.Text,m_linkLabel.Font, 
+					new Size(m_linkLabel.Width, nHeight));
 				nHeight = s.ToSize().Height; 
 				// Reading this property also changes the label's alignment. For example, a single
 				// 13-pixel line is below the 24-pixel picture box, so 24 is returned with
@@ -303,11 +303,11 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 				if (nHeight < pictureBoxHeight)
 				{
 					nHeight = pictureBoxHeight;
-					linkLabel.TextAlign = ContentAlignment.MiddleLeft;
+					m_linkLabel.TextAlign = ContentAlignment.MiddleLeft;
 				}
 				else
 				{
-					linkLabel.TextAlign = ContentAlignment.TopLeft;
+					m_linkLabel.TextAlign = ContentAlignment.TopLeft;
 				}
 				return nHeight;
 			}
@@ -361,30 +361,29 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		}
 
 		/// <summary>
-		/// 当link不为空时，设值并显示。
 		/// Define one instance of a task guide page to display
 		/// </summary>
 		/// <param name="definition">object that defines an UrlLink element as contained in the task guide page definition file</param>
 		internal void Define(UrlLinkType definition, ImageList imageList, string[] imageNames)
         {
-			// Text, tooltip, url and action are reset before copying. The help topic and help kind
+			// Text, tooltip, m_url and action are reset before copying. The help topic and help kind
 			// keep their previous values when the definition leaves them unset.
-			linkLabel.Text = string.Empty;
-			toolTipText = string.Empty;
+			m_linkLabel.Text = string.Empty;
+			m_toolTipText = string.Empty;
 			if (definition.LinkText != null)
 			{
-				linkLabel.Text = definition.LinkText;
+				m_linkLabel.Text = definition.LinkText;
 			}
-			url = string.Empty;
+			m_url = string.Empty;
 			if (definition.URL != null)
 			{
-				url = definition.URL;
+				m_url = definition.URL;
 			}
 			m_linkAction = string.Empty;
             // definition and definition.Action must be non-null.
             if (definition.Action.actionName != null)
             {
-                m_linkAction = definition.Action.actionName.ToString();
+                m_linkAction = definition.Action.actionName;
             }
             if (definition.Action.helpTopic != null)
             {
@@ -394,10 +393,10 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             {
                 m_helpContext = definition.Action.showHelpContext;
             }
-			pictureBox.Visible = false;
+			m_pictureBox.Visible = false;
             if (definition.iconSpecified && imageList != null && imageNames != null)
 			{
-                string iconName = definition.icon.ToString().Trim();
+                string iconName = definition.icon.Trim();
 				int iIndex = 0;
 				// imageNames must be in the same order as imageList.Images. The first trimmed name
 				// match wins, and a match past the end of the image list leaves the icon hidden.
@@ -407,16 +406,16 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 					{
 						if (iIndex >= imageList.Images.Count)
 							break;
-						pictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
+						m_pictureBox.SizeMode = PictureBoxSizeMode.CenterImage;
 						// Images up to 24x24 are centered unscaled, while larger ones are
 						// stretched to the 24x24 picture box.
 						if (imageList.Images[iIndex].Size.Height > 24 ||
 							imageList.Images[iIndex].Size.Width > 24)
 						{
-							pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
+							m_pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
 						}
-						pictureBox.Image = imageList.Images[iIndex];
-						pictureBox.Visible = true;
+						m_pictureBox.Image = imageList.Images[iIndex];
+						m_pictureBox.Visible = true;
 						break;
 					}
 					iIndex++;
@@ -424,7 +423,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 			}
 			if (definition.LinkTip != null && definition.LinkTip.Length > 0)
 			{
-				toolTipText = definition.LinkTip;
+				m_toolTipText = definition.LinkTip;
 			}
 			// Unlike the ShowWhen setter, this value is not trimmed. A null value becomes empty.
 			m_showWhen = definition.Action.selectWhen;
@@ -440,7 +439,6 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
 		#region Click Events
 		/// <summary>
-		/// 当 Control.Click 事件发生时发生。
 		/// OnLinkClicked is invoked when a task guide link control is clicked.
 		/// </summary>
 		protected virtual void OnLinkClicked(EventArgs e)
@@ -450,7 +448,6 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		}
 
 		/// <summary>
-		/// 当图片单击发生。
 		/// A user has clicked on the picture part of a link.
 		/// </summary>
 		private void PictureBox_Click(object sender, System.EventArgs e)
@@ -460,7 +457,6 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		}
 
 		/// <summary>
-		/// 当链接单击发生。
 		/// A user has clicked a link label.
 		/// </summary>
 		private void LinkLabel_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
@@ -471,7 +467,6 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
 		/// <summary>
 		/// LinkClicked is fired when a linklabel control has been clicked
-        /// 当link单击事件发生时发生。
 		/// </summary>
 		[Browsable(true)]
 		[Description("Occurs when the local link control text is clicked.")]
