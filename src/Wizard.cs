@@ -414,16 +414,15 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             page.OnEnteringPageForward(null);
 
             this.SuspendLayout();
-            UserControl newPageControl = page;
-            newPageControl.Location = new Point(0, 0);
+            page.Location = new Point(0, 0);
             // Fills the width and the height above the separator, and anchoring keeps that fit
             // when the form is resized.
             if (m_autoSizePages)
             {
-                newPageControl.Size = new Size(ClientSize.Width, m_separatorGroupBox.Top);
-                newPageControl.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+                page.Size = new Size(ClientSize.Width, m_separatorGroupBox.Top);
+                page.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             }
-            Controls.Add(newPageControl);
+            Controls.Add(page);
             ResumeLayout(true);
 
             // finish up initializing the current page controls
@@ -447,7 +446,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 m_finishButton.Enabled = true;
             }
 
-            newPageControl.Focus();
+            page.Focus();
 
             // Append page status
             if (m_appendStepStatus)
@@ -503,23 +502,21 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             }
 
             SuspendLayout();
-            UserControl newPageControl = newPage;
-            newPageControl.Location = new Point(0, 0);
+            newPage.Location = new Point(0, 0);
             if (m_autoSizePages)
             {
-                newPageControl.Size =
+                newPage.Size =
                     new Size(ClientSize.Width, m_separatorGroupBox.Top);
-                newPageControl.Anchor =
+                newPage.Anchor =
                     AnchorStyles.Top | AnchorStyles.Bottom |
                     AnchorStyles.Left | AnchorStyles.Right;
             }
-            UserControl currentPageControl = currentPage;
             // Removed before the new page is added, so only one page is ever a child of the form.
-            Controls.Remove(currentPageControl);
-            Controls.Add(newPageControl);
+            Controls.Remove(currentPage);
+            Controls.Add(newPage);
             newPage.OnEnteringPageBackward(currentPage);
             ResumeLayout(true);
-            newPageControl.Focus();
+            newPage.Focus();
 
             // Append page status
             if (m_appendStepStatus)
@@ -575,22 +572,20 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             SuspendLayout();
 
-            UserControl newPageControl = newPage;
-            newPageControl.Location = new Point(0, 0);
+            newPage.Location = new Point(0, 0);
             if (m_autoSizePages)
             {
-                newPageControl.Size =
+                newPage.Size =
                     new Size(ClientSize.Width, m_separatorGroupBox.Top);
-                newPageControl.Anchor =
+                newPage.Anchor =
                     AnchorStyles.Top | AnchorStyles.Bottom |
                     AnchorStyles.Left | AnchorStyles.Right;
             }
-            UserControl currentPageControl = currentPage;
-            Controls.Remove(currentPageControl);
-            Controls.Add(newPageControl);
+            Controls.Remove(currentPage);
+            Controls.Add(newPage);
             newPage.OnEnteringPageForward(currentPage);
             ResumeLayout(true);
-            newPageControl.Focus();
+            newPage.Focus();
 
             // Append page status
             if (m_appendStepStatus)
