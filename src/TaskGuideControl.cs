@@ -2713,11 +2713,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             // Read the opening name
             string nodeName = reader.Name;
 
-            // Assume the verbatim name...
-            string verbatimName = string.Empty;
-
             // Decode the element name.
-            verbatimName = System.Xml.XmlConvert.DecodeName(nodeName);
+            string verbatimName = System.Xml.XmlConvert.DecodeName(nodeName);
 
             // Read the header attribute
             string icon = reader.GetAttribute("icon");
@@ -2891,8 +2888,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             {
                 // Attach the corresponding result object
                 LocalLinkType localLink = new LocalLinkType();
-                localLink.LinkText = (text);
-                localLink.LinkTip = (tip);
+                localLink.LinkText = text;
+                localLink.LinkTip = tip;
                 localLink.icon = icon;
                 localLink.iconSpecified = (icon.Length > 0);
                 localLink.Action = NewActionType(navigateContext, help, showHelpContext, selectWhen, deviceDescriptor);
@@ -2902,8 +2899,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             {
                 // Attach the corresponding result object
                 UrlLinkType urlLink = new UrlLinkType();
-                urlLink.LinkText = (text);
-                urlLink.LinkTip = (tip);
+                urlLink.LinkText = text;
+                urlLink.LinkTip = tip;
                 urlLink.URL = url;
                 urlLink.icon = icon;
                 urlLink.iconSpecified = (icon.Length > 0);
@@ -3458,13 +3455,13 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             }
 
             // Walk the active controls table
-            for (int control = 0; control < m_activeControls.Count; control++)
+            for (int i = 0; i < m_activeControls.Count; i++)
             {
 
                 // Header, label and link controls are hidden and pooled by type for reuse rather
                 // than disposed. Only controls of other types are removed from the panel and
                 // disposed.
-                System.Windows.Forms.Control current = (Control)m_activeControls[control];
+                System.Windows.Forms.Control current = (Control)m_activeControls[i];
 
                 // Remove from the ActiveControls collection
                 current.Visible = false;
@@ -3608,7 +3605,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             // Anchor to left top meaning scroll down or up as the page changes, stretch left to right as the panel width
             // changes.
 
-            retCtrl.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            retCtrl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
 
             // Add the control to the active controls collection
 
@@ -3667,7 +3664,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             // Anchor to left top meaning scroll down or up as the page changes, stretch left to right as the panel width
             // changes.
-            retCtrl.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            retCtrl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
 
             // Push the auto-size attribute...
 
@@ -3732,7 +3729,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             // Anchor to left top meaning scroll down or up as the page changes, stretch left to right as the panel width
             // changes.
-            retCtrl.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            retCtrl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
 
             // Push the auto-size attribute...
 
@@ -3801,7 +3798,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             // Anchor to left top meaning scroll down or up as the page changes, stretch left to right as the panel width
             // changes.
-            retCtrl.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
+            retCtrl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
 
             // Push the auto-size attribute...
 
@@ -3871,7 +3868,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             m_captionLabel.Left = 0;
 
             // Recompute the height
-            int ensureHeight = (int) ((double)height * m_captionHeightRatio);
+            int ensureHeight = (int)(height * m_captionHeightRatio);
 
             // We want to make sure label height is sizeable so that we can draw the outline
             m_captionLabel.Height = ensureHeight ;
@@ -3973,23 +3970,23 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             // The task panel starts below the lowest visible header element, so hiding the
             // caption, navigator and close button lets it start at the client top.
-            int top1 = this.ClientRectangle.Y;
-            if (m_captionVisible && m_captionLabel.Bottom > top1)
+            int taskPanelTop = this.ClientRectangle.Y;
+            if (m_captionVisible && m_captionLabel.Bottom > taskPanelTop)
             {
-                top1 = m_captionLabel.Bottom;
+                taskPanelTop = m_captionLabel.Bottom;
             }
-            if (m_closeButtonVisible && m_closeTaskGuideButton.Bottom > top1)
+            if (m_closeButtonVisible && m_closeTaskGuideButton.Bottom > taskPanelTop)
             {
-                top1 = m_closeTaskGuideButton.Bottom;
+                taskPanelTop = m_closeTaskGuideButton.Bottom;
             }
 
-            if (m_pageNavigatorVisible && m_pageNavigatorPanel.Bottom > top1)
+            if (m_pageNavigatorVisible && m_pageNavigatorPanel.Bottom > taskPanelTop)
             {
-                top1 = m_pageNavigatorPanel.Bottom;
+                taskPanelTop = m_pageNavigatorPanel.Bottom;
             }
 
             // Set the top of the virtual canvas
-            m_taskPanel.Top = top1;
+            m_taskPanel.Top = taskPanelTop;
 
             // Make it client width
             m_taskPanel.Width = this.ClientSize.Width;
@@ -4028,7 +4025,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 }
 
                 // Set starting tab index
-                int tabIndex = m_taskPanel.TabIndex; ;
+                int tabIndex = m_taskPanel.TabIndex;
 
                 // Capture the client width
                 int width = m_taskPanel.ClientRectangle.Width - c_widthScrollPad;
@@ -4834,12 +4831,12 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             // Only draw the border if its color differs from the caption background color.
 
-            Color c1 = m_captionBorderColor;
-            Color c2 = m_captionLabel.BackColor;
+            Color borderColor = m_captionBorderColor;
+            Color backColor = m_captionLabel.BackColor;
 
             // No border is drawn when its colour equals the caption background, since it would not
             // be visible.
-            if (c1.ToArgb() == c2.ToArgb())
+            if (borderColor.ToArgb() == backColor.ToArgb())
             {
                 return;
             }
