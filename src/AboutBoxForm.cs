@@ -36,8 +36,8 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
             // GetExecutingAssembly returns the assembly containing AboutBoxForm, not the host
             // executable, until VersionInfo overrides the text.
-            Assembly thisExeAssembly = Assembly.GetExecutingAssembly();
-            AssemblyName name = thisExeAssembly.GetName();
+            Assembly thisAssembly = Assembly.GetExecutingAssembly();
+            AssemblyName name = thisAssembly.GetName();
             Version ver = name.Version;
 
             m_versionLabel.Text = ver.ToString();

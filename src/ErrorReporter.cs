@@ -238,13 +238,13 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 // rather than the redirecting one.
                 System.Net.WebRequest request = System.Net.WebRequest.
                     Create(m_destinationUrl);
-                System.Uri response;
+                System.Uri responseUri;
                 using (System.Net.WebResponse redirectResponse = request.GetResponse())
                 {
-                    response = redirectResponse.ResponseUri;
+                    responseUri = redirectResponse.ResponseUri;
                 }
 
-                client.UploadValues(response.ToString(), myNameValueCollection);
+                client.UploadValues(responseUri.ToString(), myNameValueCollection);
             }
             catch (Exception)
             {
@@ -426,7 +426,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 					// Get the top stack frame and use it to display the methods 
 					// name and class.
 					StackFrame sf = st.GetFrame(0);
-					var className = sf.GetMethod().DeclaringType.FullName;
+					string className = sf.GetMethod().DeclaringType.FullName;
 					stringWriter.WriteLine(".....................Module: {0}", className);
 				}
 				stringWriter.WriteLine();

@@ -118,7 +118,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             this.m_modulesListView.Text = rm.GetString("m_modulesListView.Text");
             this.m_modulesListView.View = System.Windows.Forms.View.Details;
             this.m_modulesListView.Visible = ((bool)(rm.GetObject("m_modulesListView.Visible")));
-            this.m_modulesListView.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ModulesListBoxKeyDownHandler);
+            this.m_modulesListView.KeyDown += new System.Windows.Forms.KeyEventHandler(this.ModulesListViewKeyDownHandler);
             this.m_modulesListView.ColumnClick += new System.Windows.Forms.ColumnClickEventHandler(this.ColumnClickHandler);
             // 
             // m_moduleNameColumnHeader
@@ -150,7 +150,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             this.m_contextMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.m_copyMenuItem});
             this.m_contextMenu.RightToLeft = ((System.Windows.Forms.RightToLeft)(rm.GetObject("m_contextMenu.RightToLeft")));
-            this.m_contextMenu.Popup += new System.EventHandler(this.ConextMenuPopupHandler);
+            this.m_contextMenu.Popup += new System.EventHandler(this.ContextMenuPopupHandler);
             // 
             // m_copyMenuItem
             // 
@@ -395,7 +395,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         /// </summary>
         /// <param name="sender">Unused reference to the object hosting the popup event.</param>
         /// <param name="e">Event-specific arguments.</param>
-        private void ConextMenuPopupHandler(object sender, EventArgs e)
+        private void ContextMenuPopupHandler(object sender, EventArgs e)
         {
             // Enable the Copy menu item only if there are selected items in the ListView.
             if (m_modulesListView.SelectedItems.Count > 0)
@@ -425,7 +425,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
         /// <param name="e">
         /// Event-specific arguments
         /// </param>
-        private void ModulesListBoxKeyDownHandler(object sender, KeyEventArgs e)
+        private void ModulesListViewKeyDownHandler(object sender, KeyEventArgs e)
         {
             // Handle control-A
             if (e.Control && e.KeyCode == Keys.A)
@@ -525,11 +525,11 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 // Handle unexpected data types
                 if (xItem == null)
                     throw new ArgumentException(
-                        ResMgr.GetString("ItemSorterEx_WrongType"), "x");
+                        ResMgr.ItemSorterEx_WrongType, "x");
 
                 if (yItem == null)
                     throw new ArgumentException(
-                        ResMgr.GetString("ItemSorterEx_WrongType"), "y");
+                        ResMgr.ItemSorterEx_WrongType, "y");
 
                 // The sort column must be within the item's subitems; the SortColumn setter's
                 // range check protects this.

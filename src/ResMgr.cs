@@ -73,7 +73,7 @@ internal sealed class ResMgr
 	}
 
     /// <summary>
-    /// Returns the fulltime string referred by name.
+    /// Returns the string resource with the given name.
     /// </summary>
     internal static string GetString(string name)
     {
@@ -89,7 +89,7 @@ internal sealed class ResMgr
 
 
     /// <summary>
-    /// Returns the fulltime string referred by name.
+    /// Returns the string resource with the given name.
     /// </summary>
     internal static string GetString(string name, System.Globalization.CultureInfo culture)
     {
@@ -104,7 +104,7 @@ internal sealed class ResMgr
 
 
     /// <summary>
-    /// Returns the fulltime object referred by name.
+    /// Returns the object resource with the given name.
     /// </summary>
     internal static object GetObject(string name)
     {
@@ -118,7 +118,7 @@ internal sealed class ResMgr
 
 
     /// <summary>
-    /// Returns the fulltime object referred by name.
+    /// Returns the object resource with the given name.
     /// </summary>
     internal static object GetObject(string name, System.Globalization.CultureInfo culture)
     {

@@ -59,7 +59,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		{
             global::System.Resources.ResourceManager resources = new global::System.Resources.ResourceManager(typeof(TaskGuidePageSelectionDialog));
 			this.m_availablePagesList = new System.Windows.Forms.ListBox();
-			this.m_selectPagesLable = new System.Windows.Forms.Label();
+			this.m_selectPagesLabel = new System.Windows.Forms.Label();
 			this.m_okButton = new System.Windows.Forms.Button();
 			this.m_cancelButton = new System.Windows.Forms.Button();
 			this.SuspendLayout();
@@ -88,27 +88,27 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             this.m_availablePagesList.Visible = ((bool)(resources.GetObject("m_availablePagesList.Visible")));
             this.m_availablePagesList.DoubleClick += new System.EventHandler(this.m_availablePagesList_DoubleClick);
 			// 
-			// m_selectPagesLable
+			// m_selectPagesLabel
 			// 
-            this.m_selectPagesLable.AccessibleDescription = resources.GetString("m_selectPagesLable.AccessibleDescription");
-            this.m_selectPagesLable.AccessibleName = resources.GetString("m_selectPagesLable.AccessibleName");
-            this.m_selectPagesLable.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("m_selectPagesLable.Anchor")));
-            this.m_selectPagesLable.AutoSize = ((bool)(resources.GetObject("m_selectPagesLable.AutoSize")));
-            this.m_selectPagesLable.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("m_selectPagesLable.Dock")));
-            this.m_selectPagesLable.Enabled = ((bool)(resources.GetObject("m_selectPagesLable.Enabled")));
-            this.m_selectPagesLable.Font = ((System.Drawing.Font)(resources.GetObject("m_selectPagesLable.Font")));
-            this.m_selectPagesLable.Image = ((System.Drawing.Image)(resources.GetObject("m_selectPagesLable.Image")));
-            this.m_selectPagesLable.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("m_selectPagesLable.ImageAlign")));
-            this.m_selectPagesLable.ImageIndex = ((int)(resources.GetObject("m_selectPagesLable.ImageIndex")));
-            this.m_selectPagesLable.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("m_selectPagesLable.ImeMode")));
-            this.m_selectPagesLable.Location = ((System.Drawing.Point)(resources.GetObject("m_selectPagesLable.Location")));
-			this.m_selectPagesLable.Name = "m_selectPagesLable";
-            this.m_selectPagesLable.RightToLeft = ((System.Windows.Forms.RightToLeft)(resources.GetObject("m_selectPagesLable.RightToLeft")));
-            this.m_selectPagesLable.Size = ((System.Drawing.Size)(resources.GetObject("m_selectPagesLable.Size")));
-            this.m_selectPagesLable.TabIndex = ((int)(resources.GetObject("m_selectPagesLable.TabIndex")));
-            this.m_selectPagesLable.Text = resources.GetString("m_selectPagesLable.Text");
-            this.m_selectPagesLable.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("m_selectPagesLable.TextAlign")));
-            this.m_selectPagesLable.Visible = ((bool)(resources.GetObject("m_selectPagesLable.Visible")));
+            this.m_selectPagesLabel.AccessibleDescription = resources.GetString("m_selectPagesLabel.AccessibleDescription");
+            this.m_selectPagesLabel.AccessibleName = resources.GetString("m_selectPagesLabel.AccessibleName");
+            this.m_selectPagesLabel.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject("m_selectPagesLabel.Anchor")));
+            this.m_selectPagesLabel.AutoSize = ((bool)(resources.GetObject("m_selectPagesLabel.AutoSize")));
+            this.m_selectPagesLabel.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("m_selectPagesLabel.Dock")));
+            this.m_selectPagesLabel.Enabled = ((bool)(resources.GetObject("m_selectPagesLabel.Enabled")));
+            this.m_selectPagesLabel.Font = ((System.Drawing.Font)(resources.GetObject("m_selectPagesLabel.Font")));
+            this.m_selectPagesLabel.Image = ((System.Drawing.Image)(resources.GetObject("m_selectPagesLabel.Image")));
+            this.m_selectPagesLabel.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("m_selectPagesLabel.ImageAlign")));
+            this.m_selectPagesLabel.ImageIndex = ((int)(resources.GetObject("m_selectPagesLabel.ImageIndex")));
+            this.m_selectPagesLabel.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("m_selectPagesLabel.ImeMode")));
+            this.m_selectPagesLabel.Location = ((System.Drawing.Point)(resources.GetObject("m_selectPagesLabel.Location")));
+			this.m_selectPagesLabel.Name = "m_selectPagesLabel";
+            this.m_selectPagesLabel.RightToLeft = ((System.Windows.Forms.RightToLeft)(resources.GetObject("m_selectPagesLabel.RightToLeft")));
+            this.m_selectPagesLabel.Size = ((System.Drawing.Size)(resources.GetObject("m_selectPagesLabel.Size")));
+            this.m_selectPagesLabel.TabIndex = ((int)(resources.GetObject("m_selectPagesLabel.TabIndex")));
+            this.m_selectPagesLabel.Text = resources.GetString("m_selectPagesLabel.Text");
+            this.m_selectPagesLabel.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("m_selectPagesLabel.TextAlign")));
+            this.m_selectPagesLabel.Visible = ((bool)(resources.GetObject("m_selectPagesLabel.Visible")));
 			// 
 			// m_okButton
 			// 
@@ -172,7 +172,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             this.ClientSize = ((System.Drawing.Size)(resources.GetObject("$this.ClientSize")));
 			this.Controls.Add(this.m_cancelButton);
 			this.Controls.Add(this.m_okButton);
-			this.Controls.Add(this.m_selectPagesLable);
+			this.Controls.Add(this.m_selectPagesLabel);
 			this.Controls.Add(this.m_availablePagesList);
             this.Enabled = ((bool)(resources.GetObject("$this.Enabled")));
             this.Font = ((System.Drawing.Font)(resources.GetObject("$this.Font")));
@@ -223,7 +223,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 		private int m_width;
 		private System.ComponentModel.Container components = null;
 		private System.Windows.Forms.ListBox m_availablePagesList;
-		private System.Windows.Forms.Label m_selectPagesLable;
+		private System.Windows.Forms.Label m_selectPagesLabel;
 		private System.Windows.Forms.Button m_okButton;
 		private System.Windows.Forms.Button m_cancelButton;
 		#endregion Member Variables

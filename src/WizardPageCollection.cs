@@ -16,13 +16,13 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
 
         private class WizardPageEnumerator : IEnumerator
         {
-            public WizardPageEnumerator(WizardPageCollection mappings)
+            public WizardPageEnumerator(WizardPageCollection pages)
             {
-                temp = mappings;
-                // temp is typed IEnumerable so this call reaches CollectionBase's enumerator.
+                collection = pages;
+                // collection is typed IEnumerable so this call reaches CollectionBase's enumerator.
                 // Calling the hiding GetEnumerator below would create another wrapper and recurse
                 // without end.
-                baseEnumerator = temp.GetEnumerator();
+                baseEnumerator = collection.GetEnumerator();
             }
 
             public WizardPage Current
@@ -63,7 +63,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             }
 
             private IEnumerator baseEnumerator;
-            private IEnumerable temp;
+            private IEnumerable collection;
         }
         //-------------- private class WizardPageEnumerator
 
