@@ -140,9 +140,7 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
                 // Bound for the layout height; the width is the label's own, so lines wrap as they
                 // are drawn.
                 int maxSize = 10000;
-                int height;
-
-                height = m_graphics.MeasureString(Text, this.Font, new Size(this.Width, maxSize)).ToSize().Height;
+                int height = m_graphics.MeasureString(Text, this.Font, new Size(this.Width, maxSize)).ToSize().Height;
 
                 // Empty text measures to zero height, so the current height is returned instead.
                 if (height == 0)

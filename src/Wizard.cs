@@ -468,11 +468,11 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             // without changes.
             WizardPage newPage = m_pages[Math.Max(m_currentPageIndex - 1, 0)];
 
-            bool retVal = false;
-            // The page may cancel by setting retVal, or may redirect by replacing newPage.
-            currentPage.OnLeavingPageBackward(ref newPage, ref retVal);
+            bool cancelLeave = false;
+            // The page may cancel by setting cancelLeave, or may redirect by replacing newPage.
+            currentPage.OnLeavingPageBackward(ref newPage, ref cancelLeave);
 
-            if (retVal)
+            if (cancelLeave)
             {
                 return;
             }
@@ -537,10 +537,10 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             // last page; reading past the end throws.
             WizardPage newPage = m_pages[m_currentPageIndex + 1];
 
-            bool retVal = false;
-            currentPage.OnLeavingPageForward(ref newPage, ref retVal);
+            bool cancelLeave = false;
+            currentPage.OnLeavingPageForward(ref newPage, ref cancelLeave);
 
-            if (retVal)
+            if (cancelLeave)
             {
                 return;
             }
@@ -606,11 +606,11 @@ namespace Agilent.TMFramework.InternalUtils.WinForms
             // page.
             WizardPage newPage = null;
 
-            bool retVal = false;
-            currentPage.OnLeavingPageForward(ref newPage, ref retVal);
+            bool cancelLeave = false;
+            currentPage.OnLeavingPageForward(ref newPage, ref cancelLeave);
 
             // A cancelled leave keeps the wizard open, so the page can be fixed.
-            if (retVal)
+            if (cancelLeave)
             {
                 return;
             }
